@@ -122,7 +122,7 @@ namespace IXVEVO.Doc
 		#region Replacing Escape Codes
 		public static string GetCurrentDirectory() {
 			// Strips the executable name, for example "C:\App\tool.exe" becomes "C:\App".
-			return Application.ExecutablePath.Substring(0,Application.ExecutablePath.LastIndexOf('\\'));
+			return Path.GetDirectoryName(Application.ExecutablePath);
 		}
 
 		public static string ReplaceEscapeCodes(string str) {
