@@ -408,7 +408,7 @@ namespace IXVEVO.Doc
                         // A category needs a mouse-over; its title and mouse-over both go to
                         // translation.
                         case DocumentType.category:
-                            if (node.Description == "")
+                            if (node.Description == null || node.Description == "")
                             {
                                 errors.Add("Mouse_Over is missing: " + node.Name);
                             }
