@@ -187,6 +187,14 @@ namespace IXVEVO.Doc
                 return null;
             foreach (DocumentNode n in node.Nodes)
             {
+                foreach (DocumentID docID in n.DocIDs)
+                {
+                    if (docID.DocID == id)
+                        return n;
+                }
+                DocumentNode temp = FindNode(n, id);
+                if (temp != null)
+                    return temp;
             }
 
             return null;
