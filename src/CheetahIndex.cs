@@ -81,11 +81,6 @@ namespace IXVEVO.Doc {
             Regex dictionaryParser = new Regex(@"[\s(),/]+");
             string[] dictionaryKeywords = dictionaryParser.Split(keyword);
 
-            // One list instance is shared by every new word in this call; the later duplicate
-            // checks only prevent adding the same reference twice to it.
-            List<KeyReference> theNodes = new List<KeyReference>();
-            theNodes.Add(newNode);
-
             foreach (string word in dictionaryKeywords)
             {
                 if (c.cheetahDictionary.ContainsKey(word))
@@ -110,6 +105,10 @@ namespace IXVEVO.Doc {
                 }
                 else
                 {
+                    // Each new word gets its own list, so a later reference to one word does not
+                    // reach the others.
+                    List<KeyReference> theNodes = new List<KeyReference>();
+                    theNodes.Add(newNode);
                     c.cheetahDictionary.Add(word, theNodes);
                 }
             }
