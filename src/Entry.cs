@@ -197,9 +197,8 @@ namespace IXVEVO.Doc {
 			// To get the input
 			FileInfo[] fileInfos = dirInfo.GetFiles(FileFilter);
 			foreach(FileInfo fileInfo in fileInfos) {
-				// Takes the two characters at offset 7, which lines up with the language code only
-				// when ID is exactly six characters long; a shorter name throws.
-				string landCode=fileInfo.Name.Substring(7,2);
+				// The language code is the two characters after the id and its dash.
+				string landCode=fileInfo.Name.Substring(ID.Length+1,2);
 				FileInfo foundFileInfo=GetEntryFile(ID,landCode);
 				if(foundFileInfo!=null) {
 					list.Add(foundFileInfo.FullName);
