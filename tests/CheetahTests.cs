@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace IXVEVO.Doc.Tests
+{
+    public class CheetahTests
+    {
+        private static CheetahIndex IndexOf(string text, string id)
+        {
+            string file = Path.Combine(Guide.NewTempFolder(), "htmlix.hhk");
+            File.WriteAllText(file, text);
+            return CheetahIndex.GetCheetahIndex(file, id);
+        }
+
+        private static string[] Found(KeyReference[] references)
+        {
+            return references.Select(r => r.ID + ":" + r.File).ToArray();
+        }
+
+        [Fact]
+        public void TableOfContentsReadsTheTitleAndNestedLevels()
+        {
+            string langDir = Path.Combine(Guide.NewTempFolder(), "en_ww");
+            Guide.Write(langDir);
+
+            DocumentNode top = new CheetahTableOfContents("42", Path.Combine(langDir, "htmltoc.hhc")).Node;
+
+            Assert.Equal("Printer & Scanner Guide", top.Name);
+            Assert.Equal(new[] { "Installing & setup", "Printing" }, top.Nodes.Select(n => n.Name));
+            Assert.Equal("install.html", top.Nodes[0].DocIDs[0].DocID);
+            Assert.Equal("42", top.Nodes[0].Category);
+            Assert.Equal("Cables", Assert.Single(top.Nodes[0].Nodes).Name);
+            Assert.Empty(top.Nodes[1].Nodes);
+        }
+
+        [Fact]
+        public void IndexFindsOneWordOrAllOfSeveral()
+        {
+            CheetahIndex index = IndexOf(Guide.Index, "42");
+
+            Assert.Equal(new[] { "42:install.html", "42:print.html" }, Found(index.Search("printer")));
+            Assert.Equal(new[] { "42:print.html" }, Found(index.Search("paper printer")));
+            Assert.Null(index.Search("paper setup x"));
+            Assert.Null(index.Search("toner"));
+            Assert.Equal(new[] { "42:print.html" }, Found(index["paper"]));
+        }
+
+        [Fact]
+        public void MergeAppendsTheOtherIndex()
+        {
+            CheetahIndex index = IndexOf(Guide.Index, "42");
+            CheetahIndex.Merge(index, IndexOf(Guide.Index.Replace("Paper", "Toner"), "43"));
+
+            Assert.Equal(new[] { "42:install.html", "42:print.html", "43:install.html", "43:print.html" }, Found(index.Search("printer")));
+            Assert.Equal(new[] { "43:print.html" }, Found(index.Search("toner")));
+        }
+
+        [Fact]
+        public void AddGivesEachNewWordItsOwnList()
+        {
+            CheetahIndex index = IndexOf(Guide.Index, "42");
+            KeyReference a = new KeyReference { File = "a", ID = "1" };
+            KeyReference b = new KeyReference { File = "b", ID = "2" };
+
+            CheetahIndex.Add(index, "quick start", a);
+            CheetahIndex.Add(index, "quick", b);
+
+            Assert.Equal(new[] { "1:a" }, Found(index.Search("start")));
+            Assert.Equal(new[] { "1:a", "2:b" }, Found(index.Search("quick")));
+        }
+
+        [Fact]
+        public void UnexpectedParamThrows()
+        {
+            Exception e = Assert.Throws<Exception>(() => IndexOf(Guide.Index.Replace("\"Local\"", "\"Target\""), "42"));
+            Assert.Contains("Unexpected attribute", e.Message);
+        }
+    }
+}
