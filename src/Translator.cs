@@ -208,19 +208,7 @@ namespace IXVEVO.Doc
                                 //insert only if the entry hasn't been loaded already
                                 foreach (TranslationPair pair in pairs)
                                 {
-
-                                    // The scan counts keys up to and including a match, so i
-                                    // equals Count both when the key is absent and when it is the
-                                    // last key. That last key is then overwritten.
-                                    int i = 0;
-                                    foreach (string str in _primaryTable.Keys)
-                                    {
-                                        i++;
-                                        if (str == pair.English)
-                                            break;
-                                    }
-
-                                    if (i == _primaryTable.Keys.Count)
+                                    if (_primaryTable.ContainsKey(pair.English) == false)
                                     {
                                         _primaryTable[pair.English] = pair.Translation;
                                     }
@@ -298,16 +286,7 @@ namespace IXVEVO.Doc
                                 //insert only if the entry hasn't been loaded already
                                 foreach (TranslationPair pair in pairs)
                                 {
-
-                                    int i = 0;
-                                    foreach (string str in _secondaryTable.Keys)
-                                    {
-                                        i++;
-                                        if (str == pair.English)
-                                            break;
-                                    }
-
-                                    if (i == _secondaryTable.Keys.Count)
+                                    if (_secondaryTable.ContainsKey(pair.English) == false)
                                     {
                                         _secondaryTable[pair.English] = pair.Translation;
                                     }
