@@ -17,7 +17,7 @@ namespace IXVEVO.Doc {
 			SupportedLanguages supportedLanguages=new SupportedLanguages();
 			List<string> list=new List<string>();
 			foreach(KeyValuePair<SupportedLcid,string> pair in supportedLanguages) {
-				string fileName="\\"+pair.Value+".xml";
+				string fileName="\\"+pair.Key+".xml";
 				string fileFrom=folderFrom+fileName;
 				string fileTo=folderTo+fileName;
 				string error="";
