@@ -101,7 +101,7 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// One Range a row for Rows, a column for Columns, else a cell, row by row.
+        /// One Range a row for Rows, else a cell, row by row.
         /// </summary>
         public IEnumerator GetEnumerator()
         {
@@ -111,11 +111,6 @@ namespace Microsoft.Office.Interop.Excel
             {
                 for (int row = FirstRow; row <= lastRow; row++)
                     yield return Area(row, FirstColumn, row, lastColumn);
-            }
-            else if (items == Items.Columns)
-            {
-                for (int column = FirstColumn; column <= lastColumn; column++)
-                    yield return Area(FirstRow, column, lastRow, column);
             }
             else
             {
