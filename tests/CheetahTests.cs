@@ -14,11 +14,6 @@ namespace IXVEVO.Doc.Tests
             return CheetahIndex.GetCheetahIndex(file, id);
         }
 
-        private static string[] Found(KeyReference[] references)
-        {
-            return references.Select(r => r.ID + ":" + r.File).ToArray();
-        }
-
         [Fact]
         public void TableOfContentsReadsTheTitleAndNestedLevels()
         {
@@ -40,11 +35,11 @@ namespace IXVEVO.Doc.Tests
         {
             CheetahIndex index = IndexOf(Guide.Index, "42");
 
-            Assert.Equal(new[] { "42:install.html", "42:print.html" }, Found(index.Search("printer")));
-            Assert.Equal(new[] { "42:print.html" }, Found(index.Search("paper printer")));
+            Assert.Equal(new[] { "42:install.html", "42:print.html" }, Guide.Found(index.Search("printer")));
+            Assert.Equal(new[] { "42:print.html" }, Guide.Found(index.Search("paper printer")));
             Assert.Null(index.Search("paper setup x"));
             Assert.Null(index.Search("toner"));
-            Assert.Equal(new[] { "42:print.html" }, Found(index["paper"]));
+            Assert.Equal(new[] { "42:print.html" }, Guide.Found(index["paper"]));
         }
 
         [Fact]
@@ -53,8 +48,8 @@ namespace IXVEVO.Doc.Tests
             CheetahIndex index = IndexOf(Guide.Index, "42");
             CheetahIndex.Merge(index, IndexOf(Guide.Index.Replace("Paper", "Toner"), "43"));
 
-            Assert.Equal(new[] { "42:install.html", "42:print.html", "43:install.html", "43:print.html" }, Found(index.Search("printer")));
-            Assert.Equal(new[] { "43:print.html" }, Found(index.Search("toner")));
+            Assert.Equal(new[] { "42:install.html", "42:print.html", "43:install.html", "43:print.html" }, Guide.Found(index.Search("printer")));
+            Assert.Equal(new[] { "43:print.html" }, Guide.Found(index.Search("toner")));
         }
 
         [Fact]
@@ -67,8 +62,8 @@ namespace IXVEVO.Doc.Tests
             CheetahIndex.Add(index, "quick start", a);
             CheetahIndex.Add(index, "quick", b);
 
-            Assert.Equal(new[] { "1:a" }, Found(index.Search("start")));
-            Assert.Equal(new[] { "1:a", "2:b" }, Found(index.Search("quick")));
+            Assert.Equal(new[] { "1:a" }, Guide.Found(index.Search("start")));
+            Assert.Equal(new[] { "1:a", "2:b" }, Guide.Found(index.Search("quick")));
         }
 
         [Fact]

@@ -110,9 +110,9 @@ namespace IXVEVO.Doc.Tests
 
             Assert.Equal("Installation(Printer & Scanner Guide(Installing & setup(Cables),Printing),Démarrage)", Shape(toc.Nodes));
             Assert.Equal("Setup guides", toc.Nodes[0].Description);
-            Assert.Equal(new[] { id + ":install.html", id + ":print.html" }, toc.CheetaIndexes.Search("printer").Select(r => r.ID + ":" + r.File));
-            Assert.Equal(new[] { id + ":print.html" }, toc.CheetaIndexes.Search("paper printer").Select(r => r.ID + ":" + r.File));
-            Assert.Equal(new[] { "654321:Guides/Setup" }, toc.CheetaIndexes.Search("quick").Select(r => r.ID + ":" + r.File));
+            Assert.Equal(new[] { id + ":install.html", id + ":print.html" }, Guide.Found(toc.CheetaIndexes.Search("printer")));
+            Assert.Equal(new[] { id + ":print.html" }, Guide.Found(toc.CheetaIndexes.Search("paper printer")));
+            Assert.Equal(new[] { "654321:Guides/Setup" }, Guide.Found(toc.CheetaIndexes.Search("quick")));
         }
 
         [Fact]

@@ -1,10 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace IXVEVO.Doc.Tests
 {
     /// <summary>
-    /// Writes a guide's help files, and makes folders the tests remove.
+    /// Writes a guide's help files and makes folders for the tests.
     /// </summary>
     public static class Guide
     {
@@ -24,6 +25,14 @@ namespace IXVEVO.Doc.Tests
 
         public static readonly string Index = Head + "<ul>\n" + Item("Printer setup", "install.html") +
             Item("Paper (printer)", "print.html") + "</ul>\n</body></html>\n";
+
+        /// <summary>
+        /// Keyword references as "id:file".
+        /// </summary>
+        public static string[] Found(KeyReference[] references)
+        {
+            return references.Select(r => r.ID + ":" + r.File).ToArray();
+        }
 
         public static string NewFolder(string parent, string name)
         {
