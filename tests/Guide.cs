@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 
+// Mono 6.8 can crash when two test threads load System.Windows.Forms at once: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IXVEVO.Doc.Tests
 {
     /// <summary>
