@@ -213,11 +213,10 @@ namespace IXVEVO.Doc {
 		}
 		
 		/// <summary>
-		/// Looks inside a subfolder named after the id, unlike the overload below, which searches
-		/// Source directly.
+		/// Searches Source directly, as the overload below and GetAllPdfFiles do.
 		/// </summary>
 		private FileInfo GetEntryFile(string baseName, SupportedLcid lcid) {
-			DirectoryInfo root = new DirectoryInfo(Path.Combine(Source, baseName));
+			DirectoryInfo root = new DirectoryInfo(this.Source);
 			string fileName = baseName + "-" + HpLanguage.Code(lcid) + "??.pdf";
 			FileInfo[] pdfs = root.GetFiles(fileName);
 			FileInfo result;

@@ -41,17 +41,15 @@ namespace IXVEVO.Doc.Tests
         }
 
         [Fact]
-        public void PdfTakesTheLanguagesHighestFileInTheIdFolder()
+        public void PdfTakesTheLanguagesHighestFileInTheSourceFolder()
         {
             string source = Guide.NewTempFolder();
-            string folder = Guide.NewFolder(source, "123456");
-            Touch(folder, "123456-0401.pdf");
-            string german = Touch(folder, "123456-0402.pdf");
-            string english = Touch(folder, "123456-0001.pdf");
+            Touch(source, "123456-0401.pdf");
+            string german = Touch(source, "123456-0402.pdf");
+            string english = Touch(source, "123456-0001.pdf");
 
             Assert.Equal(german, new Entry("123456", source, SupportedLcid.german, SupportedLcid.french).PDF);
             Assert.Equal(english, new Entry("123456", source, SupportedLcid.japanese, SupportedLcid.french).PDF);
-            Guide.NewFolder(source, "654321");
             Assert.Equal("", new Entry("654321", source, SupportedLcid.german, SupportedLcid.french).PDF);
         }
 
