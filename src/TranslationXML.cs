@@ -67,8 +67,9 @@ namespace IXVEVO.Doc {
 			// will loop through each code need in this doc and add it to the new table if it exists.  
 			foreach(string lookup in stringsTranslation) {
 				// Single quotes are doubled inside the filter literal so that lookup text
-				// containing an apostrophe still parses.
-				DataRow[] rows=dt.Select("English = "+quote(lookup));
+				// containing an apostrophe still parses. A file without entries has no table,
+				// so every lookup is missing.
+				DataRow[] rows=dt==null ? new DataRow[0] : dt.Select("English = "+quote(lookup));
 				if(rows.Length!=0) {
 					DataRow row=newdt.NewRow();
 					// If several source rows share an English key, only the first one is used.

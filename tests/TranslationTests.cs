@@ -106,6 +106,12 @@ namespace IXVEVO.Doc.Tests
             TranslationPair[] pairs = ReadPairs(Path.Combine(folder, "to.xml"));
             Assert.Equal(new[] { "a", "b's" }, pairs.Select(p => p.English));
             Assert.Equal(new[] { "a-fr", "b-fr" }, pairs.Select(p => p.Translation));
+
+            WritePairs(Path.Combine(folder, "empty.xml"));
+            error = "";
+            TranslationXML.Go("French", Path.Combine(folder, "empty.xml"), Path.Combine(folder, "to.xml"), new[] { "a" }, ref error);
+            Assert.Equal("a\t\n", error);
+            Assert.Empty(ReadPairs(Path.Combine(folder, "to.xml")));
         }
     }
 }
