@@ -42,9 +42,9 @@ namespace IXVEVO.Doc {
             // The index file declares its own charset, so the file is read twice: once to find the
             // encoding, and once to read the content.
             Encoding encoding1 = Helper.GetEncoding(fileName);
-			StreamReader streamReader = new StreamReader(fileName,encoding1);
-			
-			string cheetahFile = streamReader.ReadToEnd();
+			string cheetahFile;
+			using (StreamReader streamReader = new StreamReader(fileName,encoding1))
+				cheetahFile = streamReader.ReadToEnd();
 			
 			CheetahTag[] cheetahTags = CheetahTag.Parse(cheetahFile);
 			IEnumerator cheetahEnum = cheetahTags.GetEnumerator();

@@ -69,8 +69,11 @@ namespace IXVEVO.Doc.Tests
         [Fact]
         public void UnexpectedParamThrows()
         {
-            Exception e = Assert.Throws<Exception>(() => IndexOf(Guide.Index.Replace("\"Local\"", "\"Target\""), "42"));
+            string file = Path.Combine(Guide.NewTempFolder(), "htmlix.hhk");
+            File.WriteAllText(file, Guide.Index.Replace("\"Local\"", "\"Target\""));
+            Exception e = Assert.Throws<Exception>(() => CheetahIndex.GetCheetahIndex(file, "42"));
             Assert.Contains("Unexpected attribute", e.Message);
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
     }
 }
