@@ -30,16 +30,24 @@ namespace IXVEVO.Doc
 
         /// <summary>
         /// Returns false when the Branding/OS header check fails or any row throws, with the reason
-        /// in Errors. Throws only when the BuildInfo named range is missing, and in that case the
-        /// workbook is never disposed.
+        /// in Errors. Throws when the workbook cannot be opened or lacks the "User Guides" sheet or
+        /// the BuildInfo named range, and in that case the workbook is disposed first.
         /// </summary>
         public bool Load(FileInfo fileName)
         {
             ExcelManager em;
             em = new ExcelManager();
-            em.Open(fileName.FullName);
+            try
+            {
+                em.Open(fileName.FullName);
 
-            em.ActivateSheet("User Guides");
+                em.ActivateSheet("User Guides");
+            }
+            catch
+            {
+                em.Dispose();
+                throw;
+            }
             bool retVal = true;  
 
             Range buildInfoRange;
@@ -51,6 +59,7 @@ namespace IXVEVO.Doc
             }
             catch
             {
+                em.Dispose();
                 // This message is lost when the list is replaced below, so callers see it only
                 // through the thrown exception.
                 errors.Add("The taxonomy file is in " +
