@@ -102,7 +102,7 @@ namespace IXVEVO.Doc
 			{ 
 				strVersion = oReturn.GetPropertyValue("Version") as string;
 				// The version string has the form major.minor.build, so for example "6.1.7601"
-				// gives major 6 and minor 1, which maps to Win7.
+				// gives major 6 and minor 1, which maps to Win7, as does any later version.
 				string[] versionValues=strVersion.Split(new char[] {'.'});
 				int version=Convert.ToInt32(versionValues[0]);
 				int subVersion=Convert.ToInt32(versionValues[1]);
@@ -112,7 +112,7 @@ namespace IXVEVO.Doc
 					return enumOS.Vista;
 				}else if(version==6 && subVersion==1) {
 					return enumOS.Win7;
-				}else if(version>=6 && subVersion>=1) {
+				}else if(version>6 || (version==6 && subVersion>=1)) {
 					return enumOS.Win7;
 				}
 			}
