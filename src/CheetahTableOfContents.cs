@@ -86,7 +86,7 @@ namespace IXVEVO.Doc
         using (StreamReader reader = new StreamReader(file, encoding))
         {
           // check available
-          Regex regex = new Regex("<h2[^>]");
+          Regex regex = new Regex("<h2[^>]*>");
           Match m = null;
           String line = null;
           while ((line = reader.ReadLine()) != null)
@@ -95,8 +95,8 @@ namespace IXVEVO.Doc
             if (m.Success)
             {
               // get title name
-              int start = line.IndexOf(">");
-              int end = line.IndexOf("<a");
+              int start = line.IndexOf(">", m.Index);
+              int end = line.IndexOf("<a", start);
               if (end > 0)
               {
                 name = line.Substring(start + 1, end - start - 1);
