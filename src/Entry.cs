@@ -130,9 +130,8 @@ namespace IXVEVO.Doc {
 		/// <returns>Directpry of the Entry in prefered langugae</returns>
 		private string GetEntryLangDir() {
 			try {
-				// GetSourceTargetDir returns an empty string, never null, when nothing matches, so
-				// in that case the search below runs against the language folder names alone.
-				if(this.Dir == null) {
+				// GetSourceTargetDir returns an empty string when nothing matches.
+				if(this.Dir == "") {
 					return "";
 				}
 
