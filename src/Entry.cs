@@ -211,24 +211,8 @@ namespace IXVEVO.Doc {
 			return null;
 		}
 		
-		/// <summary>
-		/// Searches Source directly, as the overload below and GetAllPdfFiles do.
-		/// </summary>
 		private FileInfo GetEntryFile(string baseName, SupportedLcid lcid) {
-			DirectoryInfo root = new DirectoryInfo(this.Source);
-			string fileName = baseName + "-" + HpLanguage.Code(lcid) + "??.pdf";
-			FileInfo[] pdfs = root.GetFiles(fileName);
-			FileInfo result;
-			if(pdfs.Length > 0) {
-				// Sorting by name in descending order puts the highest two-character suffix first,
-				// so that file is the one returned.
-				Array.Sort(pdfs, delegate(FileInfo left,FileInfo right) {
-					return string.Compare(right.Name, left.Name);
-				});
-				result = pdfs[0];
-			}else
-				result = null;
-			return result;
+			return GetEntryFile(baseName, HpLanguage.Code(lcid));
 		}
 
 		private FileInfo GetEntryFile(string baseName, string landCode) {
@@ -237,6 +221,8 @@ namespace IXVEVO.Doc {
 			FileInfo[] pdfs = root.GetFiles(fileName);
 			FileInfo result;
 			if(pdfs.Length > 0) {
+				// Sorting by name in descending order puts the highest two-character suffix first,
+				// so that file is the one returned.
 				Array.Sort(pdfs, delegate(FileInfo left,FileInfo right) {
 					return string.Compare(right.Name, left.Name);
 				});
