@@ -41,9 +41,9 @@ namespace IXVEVO.Doc {
             
             // The index file declares its own charset, so the file is read twice: once to find the
             // encoding, and once to read the content.
-            Encoding encoding1 = Helper.GetEncoding(fileName);
+            Encoding encoding = Helper.GetEncoding(fileName);
 			string cheetahFile;
-			using (StreamReader streamReader = new StreamReader(fileName,encoding1))
+			using (StreamReader streamReader = new StreamReader(fileName,encoding))
 				cheetahFile = streamReader.ReadToEnd();
 			
 			CheetahTag[] cheetahTags = CheetahTag.Parse(cheetahFile);
@@ -53,11 +53,11 @@ namespace IXVEVO.Doc {
 				// Each opening object tag starts one entry; ObjectParse moves the shared
 				// enumerator past the closing tag.
 				if (nextTag.Name == "object" &&	nextTag.IsOpen) {
-					IndexObject ndo = c.ObjectParse(ref cheetahEnum);
+					IndexObject indexObject = c.ObjectParse(ref cheetahEnum);
 					KeyReference kr;
-					kr.File = ndo.file;
+					kr.File = indexObject.file;
 					kr.ID=id;
-					foreach (string word in ndo.words) {
+					foreach (string word in indexObject.words) {
 						Add(c, word, kr);
 					}
 				}
@@ -86,8 +86,7 @@ namespace IXVEVO.Doc {
                 if (c.cheetahDictionary.ContainsKey(word))
                 {
 
-                    List<KeyReference> nodeList = new List<KeyReference>();
-                        nodeList = c.cheetahDictionary[word];
+                    List<KeyReference> nodeList = c.cheetahDictionary[word];
 
                     bool found = false;
                     foreach (KeyReference node1 in nodeList)
@@ -130,21 +129,21 @@ namespace IXVEVO.Doc {
 		/// the smaller set's order.
 		/// </summary>
 		private KeyReference[] And(KeyReference[] set1, KeyReference[] set2) {
-			List<KeyReference> arrayList = new List<KeyReference>();
+			List<KeyReference> common = new List<KeyReference>();
 			if (set1.Length >= set2.Length) {
 				foreach (KeyReference node in set2) {
 					if (Contains(node,set1)) {
-						arrayList.Add(node);
+						common.Add(node);
 					}
 				}
 			} else {
 				foreach (KeyReference node in set1) {
 					if (Contains(node,set2)) {
-						arrayList.Add(node);
+						common.Add(node);
 					}
 				}
 			}
-			return arrayList.ToArray();
+			return common.ToArray();
 		}
 		private bool Contains(KeyReference key, KeyReference[] keys) {
 			foreach (KeyReference testKey in keys) {
@@ -182,22 +181,22 @@ namespace IXVEVO.Doc {
 				if (cheetahDictionary.ContainsKey(keywords[0])) {
 					List<KeyReference> tempSet1 = new List<KeyReference>();
 					List<KeyReference> tempSet2 = new List<KeyReference>();
-					KeyReference[] blankSet = null;
+					KeyReference[] intersection = null;
 					tempSet1.AddRange(cheetahDictionary[keywords[0]].ToArray());
 					for (int i = 1; i < keywords.Length; i++) {
 						if (cheetahDictionary.ContainsKey(keywords[i])) {
 							tempSet2.Clear();
 							tempSet2.AddRange(cheetahDictionary[keywords[i]].ToArray());
-							blankSet = And(tempSet1.ToArray(),tempSet2.ToArray());
+							intersection = And(tempSet1.ToArray(),tempSet2.ToArray());
 							tempSet1.Clear();
-							tempSet1.AddRange(blankSet);
+							tempSet1.AddRange(intersection);
 						} else {
 							return null;
 						}
 					}
 					// A word missing from the index ends the search with null; otherwise this
 					// returns the intersection across all words.
-					return blankSet;
+					return intersection;
 				} else {
 					return null;
 				}
@@ -227,25 +226,25 @@ namespace IXVEVO.Doc {
 		/// <param name="tagEnum">Input cheetah tag enumeration will be at the end of the object when the function returns.</param>
 		/// <returns></returns>
 		protected IndexObject ObjectParse(ref IEnumerator tagEnum) {
-			IndexObject ndo = new IndexObject();
+			IndexObject indexObject = new IndexObject();
 			while (tagEnum.MoveNext()) {
 				CheetahTag nextTag = (CheetahTag)tagEnum.Current;
 				if (nextTag.Name == "param") {
 					Param p = ParamParse(tagEnum);
 					switch (p.Name) {
 						case "name":
-							Regex nonalarm = new Regex(@"[\s(),/]+");
-							string[] words = nonalarm.Split(p.Value.ToLower());
+							Regex wordParser = new Regex(@"[\s(),/]+");
+							string[] words = wordParser.Split(p.Value.ToLower());
 							foreach (string word in words) {
 							  // Single-character words are dropped, and repeated words within one
 							  // object are kept once.
-							  if ((!ndo.words.Contains(word)) && word.Length > 1) {
-								ndo.words.Add(word);
+							  if ((!indexObject.words.Contains(word)) && word.Length > 1) {
+								indexObject.words.Add(word);
 							  }
 							}
 							break;
 						case "local":
-							ndo.file = p.Value;
+							indexObject.file = p.Value;
 							break;
 						default:
 							// Only "name" and "local" params are allowed; any other param, or any
@@ -258,7 +257,7 @@ namespace IXVEVO.Doc {
 					throw new Exception("End of Object not found");
 				}
 			}
-			return ndo;
+			return indexObject;
 		}
 
 		/// <summary>
