@@ -35,8 +35,7 @@ namespace IXVEVO.Doc
         /// </summary>
         public bool Load(FileInfo fileName)
         {
-            ExcelManager em;
-            em = new ExcelManager();
+            ExcelManager em = new ExcelManager();
             try
             {
                 em.Open(fileName.FullName);
@@ -65,10 +64,9 @@ namespace IXVEVO.Doc
                 errors.Add("The taxonomy file is in " +
                     "an invalid format. Please get the newest " +
                     "template version.");
-                Exception ex = new Exception("The taxonomy file is in " +
+                throw new Exception("The taxonomy file is in " +
                     "an invalid format. Please get the newest " +
                     "template version.");
-                throw ex;
             }
 
             tableOfContents = new DocViewerTableOfContents();
@@ -182,39 +180,34 @@ namespace IXVEVO.Doc
                 String selectedAudienceStr = (System.String)theSelectedAudienceRange.Value2;
                 Helper.enumAudience selectedAudience = DocumentID.GetAudienceFromString(selectedAudienceStr);
 
-                Microsoft.Office.Interop.Excel.Range aCell;
                 foreach (Microsoft.Office.Interop.Excel.Range theCell in theBrandingOSRange.Cells)
                 {
-                    aCell = theCell;
-
                     // The cast assumes header cells hold text; a numeric cell throws and is
                     // reported as an error.
-                    if (aCell.Value2 != null && ((String)aCell.Value2) != "")
+                    if (theCell.Value2 != null && ((String)theCell.Value2) != "")
                     {
                         if (selectedAudience == Helper.enumAudience.Commercial)
                         {
-                            Helper.enumOS theActualOS = DocumentID.GetOSFromString(selectedAudience, (String)aCell.Value2);
+                            Helper.enumOS theActualOS = DocumentID.GetOSFromString(selectedAudience, (String)theCell.Value2);
                             if (theActualOSUsed.Contains(theActualOS) == false)
                             {
                                 theActualOSUsed.Add(theActualOS);
                             }
                             else
                             {
-                                Exception ex = new Exception("The OS '" + (String)aCell.Value2 + "' is already used. Multiple uses of the same OS are invalid.");
-                                throw ex;
+                                throw new Exception("The OS '" + theCell.Value2 + "' is already used. Multiple uses of the same OS are invalid.");
                             }
                         }
                         else if (selectedAudience == Helper.enumAudience.Consumer)
                         {
-                            Helper.enumBrand theActualBranding = DocumentID.GetBrandingFromString(selectedAudience, (String)aCell.Value2);
+                            Helper.enumBrand theActualBranding = DocumentID.GetBrandingFromString(selectedAudience, (String)theCell.Value2);
                             if (theActualBrandingUsed.Contains(theActualBranding) == false)
                             {
                                 theActualBrandingUsed.Add(theActualBranding);
                             }
                             else
                             {
-                                Exception ex = new Exception("The Branding '" + (String)aCell.Value2 + "' is already used. Multiple uses of the same Branding are invalid.");
-                                throw ex;
+                                throw new Exception("The Branding '" + theCell.Value2 + "' is already used. Multiple uses of the same Branding are invalid.");
                             }
 
                         }
@@ -222,8 +215,7 @@ namespace IXVEVO.Doc
                         {
                             // Any audience other than Commercial or Consumer is rejected as soon
                             // as it meets a non-empty header cell.
-                            Exception ex = new Exception("Invalid Branding/OS field for the selected audience. But it should've been caught inside");
-                            throw ex;
+                            throw new Exception("Invalid Branding/OS field for the selected audience. But it should've been caught inside");
                         }
                     }
                 }
@@ -261,8 +253,7 @@ namespace IXVEVO.Doc
             }
             catch
             {
-                Exception ex = new Exception("Row contains invalid fields");
-                throw ex;
+                throw new Exception("Row contains invalid fields");
             }
 
             try
@@ -274,8 +265,7 @@ namespace IXVEVO.Doc
                 }
                 else
                 {
-                    Exception ex = new Exception("Could not read 'Title' column");
-                    throw ex;
+                    throw new Exception("Could not read 'Title' column");
                 }
 
                 //Mouse_Over
@@ -293,8 +283,7 @@ namespace IXVEVO.Doc
                 }
                 else
                 {
-                    Exception ex = new Exception("Could not read 'Category' column");
-                    throw ex;
+                    throw new Exception("Could not read 'Category' column");
                 }
             }
             catch (Exception)
@@ -305,8 +294,7 @@ namespace IXVEVO.Doc
             }
             catch
             {
-                Exception ex = new Exception("Row contains invalid data");
-                throw ex;
+                throw new Exception("Row contains invalid data");
             }
 
             try
@@ -333,8 +321,7 @@ namespace IXVEVO.Doc
 
                     if (brandingOS.Length != 0)
                     {
-                        DocumentID docID;
-                        docID = new DocumentID();
+                        DocumentID docID = new DocumentID();
 
                         docID.Audience = DocumentID.GetAudienceFromString((String)theAudience.Value2);
 
@@ -382,8 +369,7 @@ namespace IXVEVO.Doc
                             id.DocID = docIDForMatching;
                         else if (string.Compare(id.DocID, docIDForMatching, true) != 0)
                         {
-                            Exception ex = new Exception("Documents must be shared for all platforms. Invalid sharing indicated in " + node.Name);
-                            throw ex;
+                            throw new Exception("Documents must be shared for all platforms. Invalid sharing indicated in " + node.Name);
                         }
                     }
                 }
@@ -395,8 +381,7 @@ namespace IXVEVO.Doc
             {
                 // This wraps every failure in the block, including the sharing error, so the
                 // sharing message is replaced by this one.
-                Exception ex = new Exception("Could not read 'Entry' column for row " + (rowIndex + 1));
-                throw ex;
+                throw new Exception("Could not read 'Entry' column for row " + (rowIndex + 1));
             }
 
             try
@@ -481,8 +466,7 @@ namespace IXVEVO.Doc
             }
             catch
             {
-                Exception ex = new Exception("Could not read 'Category' column for '" + node.Name + "' on row " + (rowIndex + 1));
-                throw ex;
+                throw new Exception("Could not read 'Category' column for '" + node.Name + "' on row " + (rowIndex + 1));
             }
             return node;
 
