@@ -73,7 +73,7 @@ namespace IXVEVO.Doc
 
         public void Load(string fileName)
         {
-            List<DocumentNode> nodes = new List<DocumentNode>();
+            List<DocumentNode> nodes;
 
             using (StreamReader sr = new StreamReader(fileName, Encoding.Unicode))
             {
@@ -123,12 +123,11 @@ namespace IXVEVO.Doc
                 {
                     MergeCheetah(_nodes, node);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     //ignore Cheetah index exceptions
                     //for example if a document is not shared and does not
                     //have an index file
-                    string str = e.Message;
                 }
             }
         }
@@ -318,16 +317,16 @@ namespace IXVEVO.Doc
         /// </summary>
         public string GetNodeDocIDForCurrentSystem(DocumentNode theDocNode)
         {
-            foreach (DocumentID DocID in theDocNode.DocIDs)
+            foreach (DocumentID docID in theDocNode.DocIDs)
             {
-                if ((DocID.OS == m_OS) && 
-                    (DocID.Branding | m_Brand) != 0 )
+                if ((docID.OS == m_OS) && 
+                    (docID.Branding | m_Brand) != 0 )
                 {
-                    return DocID.DocID;
+                    return docID.DocID;
                 }
-                else if ((DocID.Branding & m_Brand) != 0)
+                else if ((docID.Branding & m_Brand) != 0)
                 {
-                    return DocID.DocID;
+                    return docID.DocID;
                 }
 
             }
