@@ -61,7 +61,7 @@ namespace IXVEVO.Doc {
 		/// Hides the inherited read-write indexer so callers cannot replace names; an unknown key
 		/// still throws KeyNotFoundException.
 		/// </summary>
-		public string this[SupportedLcid theLCID] {
+		public new string this[SupportedLcid theLCID] {
 			get { return base[theLCID]; }
 		}
 
