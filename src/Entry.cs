@@ -166,8 +166,7 @@ namespace IXVEVO.Doc {
 		/// </summary>
 		/// <returns>Full file name of the file found or empty string.</returns>
 		private string GetPdfFile() {
-			FileInfo fileInfo = null;
-			fileInfo = GetEntryFile(ID, this.PrimaryLanguage);
+			FileInfo fileInfo = GetEntryFile(ID, this.PrimaryLanguage);
 			if(fileInfo != null) {
 				return fileInfo.FullName;
 			}
@@ -192,13 +191,13 @@ namespace IXVEVO.Doc {
 			DirectoryInfo dirInfo = new DirectoryInfo(this.Source);
 			// Each "?" matches one character, so only names with exactly four characters after the
 			// dash are returned.
-			string FileFilter=ID+"-????.pdf";
+			string fileFilter=ID+"-????.pdf";
 			// To get the input
-			FileInfo[] fileInfos = dirInfo.GetFiles(FileFilter);
+			FileInfo[] fileInfos = dirInfo.GetFiles(fileFilter);
 			foreach(FileInfo fileInfo in fileInfos) {
 				// The language code is the two characters after the id and its dash.
-				string landCode=fileInfo.Name.Substring(ID.Length+1,2);
-				FileInfo foundFileInfo=GetEntryFile(ID,landCode);
+				string languageCode=fileInfo.Name.Substring(ID.Length+1,2);
+				FileInfo foundFileInfo=GetEntryFile(ID,languageCode);
 				if(foundFileInfo!=null) {
 					list.Add(foundFileInfo.FullName);
 				}
@@ -215,9 +214,9 @@ namespace IXVEVO.Doc {
 			return GetEntryFile(baseName, HpLanguage.Code(lcid));
 		}
 
-		private FileInfo GetEntryFile(string baseName, string landCode) {
+		private FileInfo GetEntryFile(string baseName, string languageCode) {
 			DirectoryInfo root = new DirectoryInfo(this.Source);
-			string fileName = baseName + "-" + landCode + "??.pdf";
+			string fileName = baseName + "-" + languageCode + "??.pdf";
 			FileInfo[] pdfs = root.GetFiles(fileName);
 			FileInfo result;
 			if(pdfs.Length > 0) {
@@ -245,8 +244,7 @@ namespace IXVEVO.Doc {
 				Array.Sort(dirs, delegate(DirectoryInfo left,DirectoryInfo right) {
 					// Compares only the part of each name from the id onward, so any prefix has no
 					// effect on the descending order.
-					int result=string.Compare(right.Name.Substring(right.Name.IndexOf(ID)), left.Name.Substring(left.Name.IndexOf(ID)));
-					return result;
+					return string.Compare(right.Name.Substring(right.Name.IndexOf(ID)), left.Name.Substring(left.Name.IndexOf(ID)));
 				});
 				return dirs[0].FullName;
 			}
