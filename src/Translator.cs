@@ -86,8 +86,8 @@ namespace IXVEVO.Doc
         /// <summary>
         /// uses the current UI language as the primary language
         /// </summary>
-        public Translator(DirectoryInfo translatotionDirectory) :
-            this(translatotionDirectory, CurrentLanguage())
+        public Translator(DirectoryInfo translationDirectory) :
+            this(translationDirectory, CurrentLanguage())
         {
 
         }
@@ -406,13 +406,13 @@ namespace IXVEVO.Doc
         /// <summary>
         /// designed to give a default secondary translation file whenever possible
         /// </summary>
-        private static SupportedLcid DefaultSecondaryLanguage(SupportedLcid langauge)
+        private static SupportedLcid DefaultSecondaryLanguage(SupportedLcid language)
         {
             SupportedLcid retVal = SupportedLcid.english;
 
             // Slovak falls back to Czech; every other language falls back to English, meaning no
             // secondary table.
-            switch (langauge)
+            switch (language)
             {
                 case SupportedLcid.slovak:
                     retVal = SupportedLcid.czech;
