@@ -61,8 +61,8 @@ namespace IXVEVO.Doc {
 			newDS.CaseSensitive=true;
 			
 			DataTable newdt=new DataTable("TranslationPair");
-			newdt.Columns.Add("English",Type.GetType("System.String"));
-			newdt.Columns.Add("Translation",Type.GetType("System.String"));
+			newdt.Columns.Add("English",typeof(string));
+			newdt.Columns.Add("Translation",typeof(string));
 			
 			// will loop through each code need in this doc and add it to the new table if it exists.  
 			foreach(string lookup in stringsTranslation) {
