@@ -6,8 +6,6 @@ using System.Text.RegularExpressions;
 using System.Collections;
 using System.Xml.Serialization;
 
-using IXVEVO.Doc;
-
 namespace IXVEVO.Doc
 {
   public class CheetahTableOfContents
@@ -171,11 +169,10 @@ namespace IXVEVO.Doc
       //First, we hunt down <ul> <li> which provides the HTML for the "User Guide" title 
 
       _tagEnumerator.MoveNext(); // Read the <ul> used in the userguide.html file: skip it
-      CheetahTag step = (CheetahTag)_tagEnumerator.Current;
 
       MoveNext();
       // Open <ul> tag
-      step = (CheetahTag)_tagEnumerator.Current;
+      CheetahTag step = (CheetahTag)_tagEnumerator.Current;
       // Condition only throws for an open non-"ul" tag; a closing tag of any name passes.
       if (step.Name != "ul" && step.IsOpen)
         throw new Exception("First Node: found li, expected ul");
@@ -318,7 +315,7 @@ namespace IXVEVO.Doc
     private string ParamValue()
     {
       CheetahTag cheetahTag = (CheetahTag)_tagEnumerator.Current;
-      Match param = _paramValue_regex.Match(cheetahTag.AttributeText);
+      Match param = _paramValueRegex.Match(cheetahTag.AttributeText);
       // Returns an empty string when the attribute text has no value="..." part, since an
       // unmatched group's Value is empty.
       return param.Groups[1].Value;
@@ -351,6 +348,6 @@ namespace IXVEVO.Doc
     private CheetahTag[] _tags;
     private string _file;
 
-    private static readonly Regex _paramValue_regex = new Regex(@"value=""([^""]*)""");
+    private static readonly Regex _paramValueRegex = new Regex(@"value=""([^""]*)""");
   }
 }
