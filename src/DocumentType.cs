@@ -1,8 +1,3 @@
-using Microsoft.Win32;
-using System.Xml.Serialization;
-using System.Management;
-using System.Windows.Forms;
-
 namespace IXVEVO.Doc
 {
     /// <summary>

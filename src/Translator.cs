@@ -6,8 +6,6 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Globalization;
 
-using System.Management;
-
 namespace IXVEVO.Doc
 {
     /// <summary>
